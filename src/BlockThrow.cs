@@ -23,14 +23,15 @@ public class BlockThrow : SpecialBlock
     }
 
     /// <summary>
-    /// Throws the player NoOfSteps cells from this cell; only the broom is reset afterwards, with
-    /// no grid refresh here.
+    /// Throws the player NoOfSteps cells from this cell; on landing the grid resolves the player on
+    /// its new cell and the broom is reset.
     /// </summary>
     void ThrowPlayer()
     {
         ThrowPlayerCmd c = new ThrowPlayerCmd(GetComponentInParent<GridCell>(), MoveDirection, NoOfSteps);
         c.animationEndedEvent += () =>
         {
+            Grid.instance.PlayerOnNewBlock();
             Grid.PlayerObject.GetComponent<CharacterAnimation>().BroomAnimator.SetTrigger("BroomIdle");
         };
         CmdManager.ExecCommand(c);

@@ -1,5 +1,6 @@
 using peldador.Utils;
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -245,7 +246,7 @@ public class Grid : MonoBehaviour
     }
 
     //Animation SwingIn for the newly generated grid
-    public void NewGridAnimation(bool callReady, bool movefromright)
+    public void NewGridAnimation(bool callReady = false, bool movefromright = false)
     {
         SetShown(true);
         ToggleAllCovers(true, false);
@@ -791,7 +792,7 @@ public class Grid : MonoBehaviour
         
         // Only Normal, Start or already-passed cells offer new moves here. Other special cells are
         // left to their own block logic.
-        if (cell.Type == Sweeper.Types.Normal || cell.Type == Sweeper.Types.Start || cell.PlayerPassed == true)
+        if (cell.Type == Sweeper.Types.Blue || cell.Type == Sweeper.Types.Start || cell.PlayerPassed == true)
         {
             if(!BlockAdjList)
                 SetAdjacentBlocks(WorldToGrid(cell.transform.position));
@@ -1569,7 +1570,7 @@ public class Grid : MonoBehaviour
 
     }
 
-    public IEnumerator Anim_Tutorial(bool callReady, bool shake)
+    public IEnumerator Anim_Tutorial(bool callReady = false, bool shake = false)
     {
         // This local hides the field of the same name but uses the same lift distance.
         int offset = 40;
@@ -1667,7 +1668,7 @@ public class Grid : MonoBehaviour
         }
     }
 
-    public IEnumerator Anim_Radial(bool callReady, bool shake)
+    public IEnumerator Anim_Radial(bool callReady = false, bool shake = false)
     {
         int offset = 40;
 

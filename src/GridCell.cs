@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using Sweeper;
+using static Sweeper;
 
 public class GridCell : MonoBehaviour
 {

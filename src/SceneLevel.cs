@@ -167,7 +167,7 @@ public class SceneLevel : GameScene
             delegate
             {
                 // Active blocks down!
-                Grid.instance.NewGridAnimation(applyDelay: true, animateObjectives: false);
+                Grid.instance.NewGridAnimation(true, false);
             }, GridAnimTime);
 
     }

@@ -84,7 +84,7 @@ public class TextSelector : MonoBehaviour
     }
     
 
-    public void AnimEnlarge(System.Action act)
+    public void AnimEnlarge(System.Action act = null)
     {
         LeanTween.scale(gameObject, Vector3.one * 1.2f, 0.2f)
             .setEaseOutBack()
@@ -96,7 +96,7 @@ public class TextSelector : MonoBehaviour
         LeanTween.color(RedGlow.gameObject, m_Count > 0 ? Color.white : new Color(1, 1, 1, 0), 0.16f);
     }
 
-    public void AnimShrink(System.Action act)
+    public void AnimShrink(System.Action act = null)
     {
         // Glow is set to full first so the fade out below is always visible from opaque.
         WhiteGlow.color = (m_Count == 0 ? Color.white : new Color(1, 1, 1, 0));

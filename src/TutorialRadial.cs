@@ -50,7 +50,7 @@ public class TutorialRadial : SceneTutorialAbstract
 				Grid.instance.ToggleAllCovers(true, false);
 
 			// Player calculates the radial through a list of special blocks
-			yield return Grid.instance.Anim_Radial(light: false, skipEasings: true);
+			yield return Grid.instance.Anim_Radial(false, true);
 
 			// Wait a few seconds to show
 			yield return new WaitForSeconds(0.5f);

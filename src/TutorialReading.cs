@@ -39,7 +39,7 @@ public class TutorialReading : SceneTutorialAbstract
 			Grid.instance.ToggleAllCovers(true, true);
 
 		// Player calculates the square grid
-		yield return Grid.instance.Anim_Tutorial(light: false, skipEasings: true);
+		yield return Grid.instance.Anim_Tutorial(false, true);
 
 		// Wait a few seconds to show
 		yield return new WaitForSeconds(0.5f);

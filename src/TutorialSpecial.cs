@@ -34,7 +34,7 @@ public class TutorialSpecial : SceneTutorialAbstract
 	public override IEnumerator TimedEnter()
 	{
 		Grid.instance.SetShown(true);
-		Grid.instance.NewGridAnimation(light: false, skipEasings: false);
+		Grid.instance.NewGridAnimation(false, false);
 
 		// Sequence starts
 		yield return new WaitForSeconds(0.2f);
