@@ -55,7 +55,7 @@ namespace Host
             GameObject go = Make.Ui("Island " + island.Id, parent).At(index * IslandSpacing, 0);
             IslandObject obj = island.IsSpecial ? go.AddComponent<SpecialIslandObject>() : go.AddComponent<IslandObject>();
             Make.Set(obj, "m_Id", island.Id);
-            obj.ColWay = Color.white;
+            obj.ColWay = new Color(1f, 0.8f, 0f);
             obj.ColTxtSelected = Color.black;
             obj.ColBtNotSelected = new Color(0.8f, 0.8f, 0.8f);
             obj.ColTxtNotSelected = new Color(0.3f, 0.3f, 0.3f);

@@ -39,7 +39,11 @@ namespace Host
                 s.AppendLine();
             }
             SettingsMenuLevelSelect settings = Object.FindObjectOfType<SettingsMenuLevelSelect>();
-            if (settings != null) s.AppendLine("settings menu: " + ((bool)Make.Get(settings, "m_StateOpen") ? "open" : "closed"));
+            if (settings == null) return;
+            s.Append("settings menu: " + ((bool)Make.Get(settings, "m_StateOpen") ? "open" : "closed"));
+            foreach (ButtonMenu b in settings.GetComponentsInChildren<ButtonMenu>())
+                s.Append(", " + b.name.ToLowerInvariant() + " icon " + (b.GetComponent<Image>().color.r < 1f ? "dim" : "lit"));
+            s.AppendLine();
         }
 
         static string Kind(GridCell cell)
