@@ -91,8 +91,22 @@ namespace UnityEngine
         {
             MethodInfo m = FindMethod(target.GetType(), method, arg != null);
             if (m == null) return false;
-            m.Invoke(target, arg != null ? new[] { arg } : null);
+            Guard(() => m.Invoke(target, arg != null ? new[] { arg } : null));
             return true;
+        }
+
+        /// <summary>As in Unity, an exception in a script is logged and the frame goes on.</summary>
+        internal static void Guard(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+            }
         }
 
         static MethodInfo FindMethod(Type type, string method, bool withArg)
@@ -278,7 +292,10 @@ namespace UnityEngine
             while (!m_Done)
             {
                 IEnumerator top = m_Stack.Peek();
-                if (!top.MoveNext())
+                bool more = false, failed = true;
+                Engine.Guard(() => { more = top.MoveNext(); failed = false; });
+                if (failed) { Stop(); return; }
+                if (!more)
                 {
                     m_Stack.Pop();
                     if (m_Stack.Count == 0) Stop();

@@ -51,7 +51,7 @@ public class LTDescr
         float ratio = m_Time <= 0 ? 1 : Mathf.Min(1, m_Elapsed / m_Time);
         if (m_Set != null) m_Set(Vector4.LerpUnclamped(m_From, m_To, ratio >= 1 ? 1 : m_Ease(ratio)));
         if (ratio < 1) return false;
-        if (m_OnComplete != null) m_OnComplete();
+        if (m_OnComplete != null) Engine.Guard(m_OnComplete);
         return true;
     }
 }
