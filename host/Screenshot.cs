@@ -63,13 +63,20 @@ namespace Host
             }
         }
 
+        /// <summary>A special tile's symbol shows on its cover (a portal's on its entrance only).</summary>
+        static bool Symbol(GridCell cell)
+        {
+            return cell.Type >= Sweeper.Types.Throw && cell.Type <= Sweeper.Types.Swap || cell.Type == Sweeper.Types.Portal && cell.IsEntry;
+        }
+
         static void Board(StringBuilder s)
         {
             Grid grid = Grid.instance;
             if (grid == null || !grid.gameObject.activeInHierarchy || grid.ColumnNumbers == null || grid.GetCell(0, 0) == null) return;
             GridCell heroCell = Grid.PlayerObject != null ? Grid.PlayerObject.GetComponentInParent<GridCell>() : null;
             s.AppendLine("lives " + grid.GetLives() + "   legend: # covered, . plain, R hazard, digit count tile, S start, E end,");
-            s.AppendLine("        T throw, L move line, B move board, W swap, P portal; @ hero, F flag, X death, * can step");
+            s.AppendLine("        T throw, L move line, B move board, W swap, P portal (small: its symbol on the cover);");
+            s.AppendLine("        @ hero, F flag, X death, * can step");
             s.AppendLine("     " + string.Concat(grid.ColumnNumbers.Select(c => c.Txt.text.PadLeft(3))));
             List<GridCell> adjacent = grid.GetAdjacentCubes() ?? new List<GridCell>();
             for (int y = grid.Height - 1; y >= 0; y--)
@@ -78,12 +85,16 @@ namespace Host
                 for (int x = 0; x < grid.Width; x++)
                 {
                     GridCell cell = grid.GetCell(x, y);
-                    string mark = cell == heroCell ? "@" : cell.transform.Find("Player Skull") != null ? "X"
+                    string mark = cell == heroCell ? "@" : cell.transform.Find("Player Skull") != null || (cell.Type == Sweeper.Types.Red && cell.PlayerPassed) ? "X"
                         : cell.IsFlagged ? "F" : adjacent.Contains(cell) ? "*" : " ";
-                    row.Append(" " + (cell.IsCovered ? "#" : Kind(cell)) + mark);
+                    row.Append(" " + (!cell.IsCovered ? Kind(cell) : Symbol(cell) ? Kind(cell).ToLowerInvariant() : "#") + mark);
                 }
                 s.AppendLine(row.ToString() + "   row " + y);
             }
+            string directions = string.Join(", ", Enumerable.Range(0, grid.Width * grid.Height)
+                .Select(i => grid.GetCell(i % grid.Width, i / grid.Width)).Where(c => c.Type >= Sweeper.Types.Throw && c.Type <= Sweeper.Types.Swap)
+                .Select(c => Kind(c) + " " + c.GridIndex.X + " " + c.GridIndex.Y + " " + c.Direction.ToString().ToLowerInvariant()));
+            if (directions != "") s.AppendLine("special tiles: " + directions);
         }
 
         static void Texts(StringBuilder s)
