@@ -64,13 +64,11 @@ namespace UnityEngine
         [System.NonSerialized] float m_Time;
         [System.NonSerialized] string m_PendingTrigger;
 
-        /// <summary>Host-facing: the last trigger set, and the state playing.</summary>
-        public string LastTrigger { get; private set; }
-        public string CurrentState { get { return m_State ?? runtimeAnimatorController?.m_Default; } }
+        string CurrentState { get { return m_State ?? runtimeAnimatorController?.m_Default; } }
 
+        /// <summary>Remembered until the next frame's update plays the state it leads to, if any.</summary>
         public void SetTrigger(string trigger)
         {
-            LastTrigger = trigger;
             m_PendingTrigger = trigger;
         }
 

@@ -22,7 +22,6 @@ public class LTDescr
     internal Action m_OnComplete;
 
     public LTDescr setOnComplete(Action onComplete) { m_OnComplete = onComplete; return this; }
-    public LTDescr setEaseLinear() { return Ease(t => t); }
     public LTDescr setEaseInQuad() { return Ease(t => t * t); }
     public LTDescr setEaseOutQuad() { return Ease(t => t * (2 - t)); }
     public LTDescr setEaseOutCubic() { return Ease(t => 1 - Mathf.Pow(1 - t, 3)); }

@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
         public int GetInstanceID() { return m_Id; }
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
         public static bool operator ==(Object a, Object b)
@@ -121,7 +120,6 @@ namespace UnityEngine
             }
         }
 
-        public Scene scene { get { return new Scene(transform.root.gameObject.m_Scene); } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -205,14 +203,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        /// <summary>Host-facing: makes this hierarchy an asset (a prefab), outside every scene.</summary>
-        public void MakeAsset()
-        {
-            transform.SetParent(null);
-            m_Scene = null;
-            foreach (Transform t in GetComponentsInChildren<Transform>(true)) Engine.s_GameObjects.Remove(t.gameObject);
-        }
     }
 
     public class Component : Object
@@ -275,12 +265,9 @@ namespace UnityEngine
         [NonSerialized] internal List<Transform> m_Children = new List<Transform>();
         Vector3 m_LocalPosition;
         Vector3 m_LocalScale = Vector3.one;
-        Quaternion m_LocalRotation = Quaternion.identity;
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
-        public Quaternion rotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 
         public Vector3 position
         {
@@ -290,7 +277,6 @@ namespace UnityEngine
 
         public Transform parent { get { return m_Parent; } set { SetParent(value); } }
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-        public int childCount { get { return m_Children.Count; } }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -319,7 +305,7 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect { width = sizeDelta.x }; } }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
@@ -330,7 +316,6 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public float width;
     }
 }

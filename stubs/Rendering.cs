@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public static Camera main
@@ -48,7 +47,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
@@ -82,7 +80,7 @@ namespace UnityEngine
                 if (Mathf.Abs(ray.origin.x - c.x) > half.x || Mathf.Abs(ray.origin.y - c.y) > half.y) continue;
                 float distance = Mathf.Max(0, c.z - half.z - ray.origin.z);
                 if (c.z + half.z < ray.origin.z || distance > maxDistance) continue;
-                hits.Add(new RaycastHit { collider = box, distance = distance, point = new Vector3(ray.origin.x, ray.origin.y, ray.origin.z + distance) });
+                hits.Add(new RaycastHit { collider = box, distance = distance });
             }
             return hits.ToArray();
         }
@@ -92,7 +90,6 @@ namespace UnityEngine
     {
         public int sortingOrder;
         public Material sharedMaterial;
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
 
     public class SpriteRenderer : Renderer

@@ -15,7 +15,7 @@ namespace UnityEngine
         public static float deltaTime { get { return 1f / 60f; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float time { get { return (float)s_Time; } }
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
 
         internal static void Advance()
         {
@@ -30,7 +30,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
 
     public static class Input
     {
@@ -53,7 +53,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
+        static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
@@ -83,7 +83,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Application
@@ -95,11 +94,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Host-facing: where the log goes (standard error by default).</summary>
-        public static TextWriter Output = Console.Error;
-        public static void Log(object message) { Output.WriteLine(message); }
-        public static void LogWarning(object message) { Output.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { Output.WriteLine("Error: " + message); }
+        public static void Log(object message) { Console.Error.WriteLine(message); }
+        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
+        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
     }
 
     public class Sprite : Object { }
@@ -169,7 +166,7 @@ namespace UnityEngine
             Save();
         }
 
-        public static void Save()
+        static void Save()
         {
             if (s_File != null) File.WriteAllLines(s_File, Values.Select(p => p.Key + "\t" + p.Value.ToString(CultureInfo.InvariantCulture)));
         }
@@ -182,7 +179,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         float m_Time;
         public bool isPlaying { get; private set; }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal int m_DoneFrame;
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0.9f; } }
     }
 }
 
@@ -23,9 +22,7 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneManager.SceneData m_Data;
         internal Scene(SceneManager.SceneData data) { m_Data = data; }
         public int buildIndex { get { return m_Data == null ? -1 : m_Data.buildIndex; } }
-        public bool isLoaded { get { return m_Data != null && m_Data.loaded; } }
-        public bool IsValid() { return m_Data != null; }
-        public string name { get { return m_Data == null ? "" : "Scene " + m_Data.buildIndex; } }
+        internal bool isLoaded { get { return m_Data != null && m_Data.loaded; } }
     }
 
     public static class SceneManager

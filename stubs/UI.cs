@@ -7,12 +7,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
     }
 }
 
@@ -24,7 +21,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_Listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
         public void RemoveAllListeners() { m_Listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in m_Listeners.ToArray()) a(); }
     }
@@ -48,12 +44,7 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
-    public class Selectable : Behaviour
-    {
-        public bool interactable = true;
-    }
-
-    public class Button : Selectable
+    public class Button : Behaviour
     {
         public class ButtonClickedEvent : UnityEvent { }
         [System.NonSerialized] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -74,22 +65,16 @@ namespace UnityEngine.EventSystems
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position;
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
     public class EventSystem : Behaviour
     {
         /// <summary>
         /// Host-facing: a pointer click on a GameObject. Enter, down, up and exit go to the first
-        /// object up from it that handles each; then the nearest Button's onClick, if interactable.
+        /// object up from it that handles each; then the nearest Button's onClick.
         /// </summary>
         public static void Click(GameObject target)
         {
@@ -99,7 +84,7 @@ namespace UnityEngine.EventSystems
             Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             Send<IPointerExitHandler>(target, h => h.OnPointerExit(data));
             UnityEngine.UI.Button button = target.GetComponentInParent<UnityEngine.UI.Button>();
-            if (button != null && button.isActiveAndEnabled && button.interactable) button.onClick.Invoke();
+            if (button != null && button.isActiveAndEnabled) button.onClick.Invoke();
         }
 
         static void Send<T>(GameObject target, System.Action<T> call)
