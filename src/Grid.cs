@@ -790,7 +790,7 @@ public class Grid : MonoBehaviour
 
 
         
-        // Only Normal, Start or already-passed cells offer new moves here. Other special cells are
+        // Only plain (Blue), Start or already-passed cells offer new moves here. Other special cells are
         // left to their own block logic.
         if (cell.Type == Sweeper.Types.Blue || cell.Type == Sweeper.Types.Start || cell.PlayerPassed == true)
         {
