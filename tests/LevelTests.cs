@@ -15,17 +15,8 @@ public class LevelTests
     /// <summary>Starts the host on saved progress and plays a generated level from the map.</summary>
     static Session Play(string island, int level, int swipes, int seed, params string[] prefs)
     {
-        string file = Path.GetTempFileName();
-        File.WriteAllLines(file, new[] { "isl1\t1", "1:1\t1", "1:1S\t3", "1:2\t1", "1:2S\t1" }.Concat(prefs));
-        Session s = new Session(file);
-        s.Execute("wait 4");
-        for (int i = 0; i < swipes; i++)
-        {
-            s.Execute("swipe left");
-            s.Execute("wait 1");
-        }
+        Session s = MapTests.OpenLevel(island, level, swipes, new[] { "isl1\t1", "1:1\t1", "1:1S\t3", "1:2\t1", "1:2S\t1" }.Concat(prefs).ToArray());
         Random.InitState(seed);
-        Assert.Equal("", s.Execute("level " + island + " " + level));
         s.Execute("wait 12");
         Assert.StartsWith("scene: level", s.Execute("show"));
         return s;

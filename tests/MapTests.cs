@@ -16,6 +16,20 @@ public class MapTests
         return new Session(file);
     }
 
+    /// <summary>Starts on the given progress, swipes to an island and taps one of its levels.</summary>
+    public static Session OpenLevel(string island, int level, int swipes, params string[] prefs)
+    {
+        Session s = Start(prefs);
+        s.Execute("wait 4");
+        for (int i = 0; i < swipes; i++)
+        {
+            s.Execute("swipe left");
+            s.Execute("wait 1");
+        }
+        Assert.Equal("", s.Execute("level " + island + " " + level));
+        return s;
+    }
+
     static Vector3 Rig { get { return Camera.main.transform.parent.position; } }
 
     [Fact]

@@ -1,4 +1,3 @@
-using System.IO;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,16 +8,7 @@ public class TutorialTests
     /// <summary>Starts the host on saved progress, swipes to the island and plays its level.</summary>
     static Session Play(string island, int level, int swipes, params string[] prefs)
     {
-        string file = Path.GetTempFileName();
-        File.WriteAllLines(file, prefs);
-        Session s = new Session(file);
-        s.Execute("wait 4");
-        for (int i = 0; i < swipes; i++)
-        {
-            s.Execute("swipe left");
-            s.Execute("wait 1");
-        }
-        Assert.Equal("", s.Execute("level " + island + " " + level));
+        Session s = MapTests.OpenLevel(island, level, swipes, prefs);
         s.Execute("wait 20");
         return s;
     }
