@@ -5,7 +5,8 @@ namespace Host
 {
     /// <summary>
     /// Scene 2, a generated level: the level UI (cameras, upper bar, stars, pause and end menus,
-    /// level label) with its SceneLevel, the Grid and the GridGeneration that fills it.
+    /// level label) with its SceneLevel, the Grid and the GridGeneration that fills it (its
+    /// inspector value asks for one portal a level).
     /// </summary>
     public static class LevelScene
     {
@@ -13,7 +14,7 @@ namespace Host
         {
             BuildLevelUi();
             BuildGrid(Make.Obj("Grid"));
-            Make.Obj("Grid Generation").AddComponent<GridGeneration>();
+            Make.Obj("Grid Generation").AddComponent<GridGeneration>().QtPortal = 1;
         }
 
         /// <summary>

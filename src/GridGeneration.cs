@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -30,6 +31,7 @@ public class GridGeneration : MonoBehaviour
     public int QtMoveLine;
     public int QtMoveBoard;
     public int QtSwap;
+    public int QtPortal;
 
     // The board as it is before any effect; null after a failure.
     [HideInInspector]
@@ -72,8 +74,8 @@ public class GridGeneration : MonoBehaviour
 
         // Which tap steps on which special; the other taps step on Blue, and the last one on End.
         Sweeper.Types[] plan = new Sweeper.Types[System.Math.Max(Moves - 1, 0)];
-        Sweeper.Types[] kinds = { Sweeper.Types.Throw, Sweeper.Types.MoveLine, Sweeper.Types.MoveBoard, Sweeper.Types.Swap };
-        int[] counts = { QtThrow, QtMoveLine, QtMoveBoard, QtSwap };
+        Sweeper.Types[] kinds = { Sweeper.Types.Throw, Sweeper.Types.MoveLine, Sweeper.Types.MoveBoard, Sweeper.Types.Swap, Sweeper.Types.Portal };
+        int[] counts = { QtThrow, QtMoveLine, QtMoveBoard, QtSwap, QtPortal };
         int specials = 0;
         for (int k = 0; k < kinds.Length; k++)
         {
@@ -83,10 +85,10 @@ public class GridGeneration : MonoBehaviour
             }
         }
 
-        // Start, one tile a tap and one landing a throw must fit, and every special needs a tap
-        // after it.
-        bool fits = Moves >= 1 && specials == QtThrow + QtMoveLine + QtMoveBoard + QtSwap &&
-                    1 + Moves + QtThrow <= Width * Height;
+        // Start, one tile a tap and one landing a throw or exit a portal must fit, and every special
+        // needs a tap after it.
+        bool fits = Moves >= 1 && specials == QtThrow + QtMoveLine + QtMoveBoard + QtSwap + QtPortal &&
+                    1 + Moves + QtThrow + QtPortal <= Width * Height;
 
         for (int attempt = 0; fits && attempt < MaxAttempts; attempt++)
         {
@@ -157,6 +159,14 @@ public class GridGeneration : MonoBehaviour
                 case Sweeper.Types.Swap:
                     SwapLine(direction);
                     break;
+                case Sweeper.Types.Portal:
+                    // The hero goes on from an exit on a free cell; the entrance finds it by its
+                    // place on the board as it stands now.
+                    if (!PlaceExit(cell))
+                    {
+                        return false;
+                    }
+                    break;
             }
 
             if (cell.Type != Sweeper.Types.Blue && cell.Type != Sweeper.Types.End)
@@ -189,6 +199,30 @@ public class GridGeneration : MonoBehaviour
 
         direction = Sweeper.Directions.Up;
         return false;
+    }
+
+    private bool PlaceExit(Cell entrance)
+    {
+        List<int> free = new List<int>();
+        for (int i = 0; i < Width * Height; i++)
+        {
+            if (m_Board[i % Width, i / Width].Type == Sweeper.Types.Red)
+            {
+                free.Add(i);
+            }
+        }
+        if (free.Count == 0)
+        {
+            return false;
+        }
+
+        int exit = free[m_Rnd.Next(free.Count)];
+        m_X = exit % Width;
+        m_Y = exit / Width;
+        m_Board[m_X, m_Y].Type = Sweeper.Types.Portal;
+        entrance.IsEntry = true;
+        entrance.Target = new Vector2(m_X, m_Y);
+        return true;
     }
 
     // The hero rides its tile one line on, wrapping at the edges.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Cell = GridGeneration.Cell;
@@ -8,23 +9,23 @@ public class GridGenerationTests
 {
     static readonly int[] Dx = { 0, 0, -1, 1 }, Dy = { 1, -1, 0, 0 };
 
-    static GridGeneration Make(int w, int h, int moves, int qtThrow, int qtLine, int qtBoard, int qtSwap, bool blockRadials)
+    static GridGeneration Make(int w, int h, int moves, int qtThrow, int qtLine, int qtBoard, int qtSwap, bool blockRadials, int qtPortal = 0)
     {
         var g = new GameObject("Grid Generation").AddComponent<GridGeneration>();
         Assert.Same(g, GridGeneration.instance);
         g.Width = w; g.Height = h; g.Moves = moves; g.BlockRadials = blockRadials;
-        g.QtThrow = qtThrow; g.QtMoveLine = qtLine; g.QtMoveBoard = qtBoard; g.QtSwap = qtSwap;
+        g.QtThrow = qtThrow; g.QtMoveLine = qtLine; g.QtMoveBoard = qtBoard; g.QtSwap = qtSwap; g.QtPortal = qtPortal;
         return g;
     }
 
     [Theory]
-    [InlineData(4, 4, 6, 1, 1, 0, 0, false)]
-    [InlineData(5, 5, 10, 1, 1, 1, 1, false)]
-    [InlineData(4, 5, 9, 0, 0, 2, 2, true)]
-    [InlineData(5, 5, 14, 2, 1, 1, 1, true)]
-    public void GeneratedBoardIsWalkableWithTheAskedTiles(int w, int h, int moves, int qtThrow, int qtLine, int qtBoard, int qtSwap, bool blockRadials)
+    [InlineData(4, 4, 6, 1, 1, 0, 0, false, 0)]
+    [InlineData(5, 5, 10, 1, 1, 1, 1, false, 1)]
+    [InlineData(4, 5, 9, 0, 0, 2, 2, true, 1)]
+    [InlineData(5, 5, 14, 2, 1, 1, 1, true, 2)]
+    public void GeneratedBoardIsWalkableWithTheAskedTiles(int w, int h, int moves, int qtThrow, int qtLine, int qtBoard, int qtSwap, bool blockRadials, int qtPortal)
     {
-        var g = Make(w, h, moves, qtThrow, qtLine, qtBoard, qtSwap, blockRadials);
+        var g = Make(w, h, moves, qtThrow, qtLine, qtBoard, qtSwap, blockRadials, qtPortal);
         int counts = 0;
         for (int seed = 0; seed < 20; seed++)
         {
@@ -44,6 +45,7 @@ public class GridGenerationTests
             Assert.Equal(1, n.GetValueOrDefault(T.End));
             Assert.Equal(new[] { qtThrow, qtLine, qtBoard, qtSwap },
                 new[] { n.GetValueOrDefault(T.Throw), n.GetValueOrDefault(T.MoveLine), n.GetValueOrDefault(T.MoveBoard), n.GetValueOrDefault(T.Swap) });
+            Assert.Equal(new[] { 2 * qtPortal, qtPortal }, new[] { n.GetValueOrDefault(T.Portal), g.Grid.Cast<Cell>().Count(c => c.IsEntry) });
             counts += n.GetValueOrDefault(T.Count);
 
             // A walk of exactly Moves taps passing every tile that is not Red or Count: so every tile
@@ -113,6 +115,8 @@ public class GridGenerationTests
                 case T.Throw:
                     int tx = x + 2 * Dx[d], ty = y + 2 * Dy[d];
                     return tx >= 0 && tx < m_W && ty >= 0 && ty < m_H && Arrive(b, tx, ty, passed, taps);
+                case T.Portal:
+                    return c.IsEntry ? Arrive(b, (int)c.Target.x, (int)c.Target.y, passed, taps) : Taps(b, x, y, passed, taps);
                 case T.MoveLine: case T.MoveBoard: case T.Swap:
                     var n = new Cell[m_W, m_H];
                     for (int i = 0; i < m_W; i++)

@@ -69,6 +69,9 @@ public class LevelTests
             case T.Throw:
                 int tx = x + 2 * Dx[d], ty = y + 2 * Dy[d];
                 return tx >= 0 && ty >= 0 && tx < w && ty < h && Free(b[tx, ty]) && passed.Add(b[tx, ty]) && Land(b, tx, ty, passed, taps, route);
+            case T.Portal when b[x, y].IsEntry:
+                Cell exit = b[(int)b[x, y].Target.x, (int)b[x, y].Target.y];
+                return exit.Type == T.Portal && passed.Add(exit) && Land(b, (int)b[x, y].Target.x, (int)b[x, y].Target.y, passed, taps, route);
             case T.MoveLine: case T.MoveBoard: case T.Swap:
                 var n = new Cell[w, h];
                 for (int i = 0; i < w; i++)
@@ -127,8 +130,9 @@ public class LevelTests
         Assert.Equal(level.Moves, route.Count);
         foreach (int[] step in route.Take(route.Count - 1))
         {
+            GridCell target = g.GetCell(step[0], step[1]);
             Tap(s, step);
-            Assert.Same(g.GetCell(step[0], step[1]), Hero());
+            Assert.True(target == Hero() || target.IsEntry);
             Assert.False(Hero().IsCovered);
         }
         Tap(s, route.Last(), 6f);
@@ -147,7 +151,9 @@ public class LevelTests
         {
             GridCell target = g.GetCell(step[0], step[1]);
             Tap(s, step, 2f);
-            if (target.Type != T.Blue) kinds.Add(target.Type);
+            // A portal counts when its entrance took the hero to the exit.
+            if (target.IsEntry) Assert.Equal((T.Portal, false), (Hero().Type, Hero().IsEntry));
+            if (target.Type != T.Blue && target.Type != T.Portal || target.IsEntry) kinds.Add(target.Type);
             // The hero stands on a passed tile next to the route's next step (a throw lands two on).
             Assert.True(Hero().PlayerPassed && !Hero().IsCovered);
             Assert.Same(Hero(), g.GetCell(Hero().GridIndex.X, Hero().GridIndex.Y));
@@ -156,7 +162,7 @@ public class LevelTests
             foreach (GridCell c in g.GetAllCellsOfType(T.Count))
                 Assert.Equal(g.CountAround(T.Red, c).ToString(), c.GetComponentInChildren<BlockCount>().Txt.text);
         }
-        Assert.Equal(new[] { T.Throw, T.MoveBoard, T.MoveLine, T.Swap }, kinds.OrderBy(k => k));
+        Assert.Equal(new[] { T.Throw, T.MoveBoard, T.MoveLine, T.Swap, T.Portal }, kinds.OrderBy(k => k));
         Tap(s, route.Last(), 6f);
         Assert.Contains("Result: CLEARED!", s.Execute("show"));
     }
@@ -256,7 +262,7 @@ public class LevelTests
         Assert.Equal(T.Start, Hero().Type);
         Assert.Equal("", s.Execute("click Pause Resume"));
         Tap(s, route[0]);
-        Assert.Same(Grid.instance.GetCell(route[0][0], route[0][1]), Hero());
+        Assert.NotEqual(T.Start, Hero().Type);
 
         Grid before = Grid.instance;
         Assert.Equal("", s.Execute("click Retry"));
