@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -20,6 +21,7 @@ namespace Host
             if (scene == 1) Map(s);
             if (scene >= 2) Board(s);
             Texts(s);
+            Buttons(s);
             Sound(s);
             return s.ToString().TrimEnd();
         }
@@ -104,6 +106,15 @@ namespace Host
             if (MenuPause.State == MenuPause.States.Paused && Object.FindObjectOfType<MenuPause>() != null) s.AppendLine("pause menu open");
             BoxedTutorial boxed = Object.FindObjectOfType<BoxedTutorial>();
             if (boxed != null) s.AppendLine("tutorial panel page " + boxed.Page + "/" + boxed.NoPages + (boxed.BtOK.localScale.x < 0.5f ? " (hidden)" : ""));
+        }
+
+        /// <summary>The names that click acts on now: active buttons and pointer handlers, top to bottom, left to right.</summary>
+        static void Buttons(StringBuilder s)
+        {
+            IEnumerable<string> names = Object.FindObjectsOfType<Transform>()
+                .Where(t => t.gameObject.activeInHierarchy && (t.GetComponent<Button>() != null || t.gameObject.GetComponents<IEventSystemHandler>().Length > 0))
+                .OrderByDescending(t => t.position.y).ThenBy(t => t.position.x).Select(t => t.name).Distinct();
+            s.AppendLine("buttons: " + string.Join(", ", names));
         }
 
         static void Sound(StringBuilder s)
