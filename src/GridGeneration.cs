@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -87,7 +88,7 @@ public class GridGeneration : MonoBehaviour
 
         // Start, one tile a tap and one landing a throw or exit a portal must fit, and every special
         // needs a tap after it.
-        bool fits = Moves >= 1 && specials == QtThrow + QtMoveLine + QtMoveBoard + QtSwap + QtPortal &&
+        bool fits = Moves >= 1 && specials == counts.Sum() &&
                     1 + Moves + QtThrow + QtPortal <= Width * Height;
 
         for (int attempt = 0; fits && attempt < MaxAttempts; attempt++)
