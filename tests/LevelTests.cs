@@ -70,8 +70,8 @@ public class LevelTests
                 int tx = x + 2 * Dx[d], ty = y + 2 * Dy[d];
                 return tx >= 0 && ty >= 0 && tx < w && ty < h && Free(b[tx, ty]) && passed.Add(b[tx, ty]) && Land(b, tx, ty, passed, taps, route);
             case T.Portal when b[x, y].IsEntry:
-                Cell exit = b[(int)b[x, y].Target.x, (int)b[x, y].Target.y];
-                return exit.Type == T.Portal && passed.Add(exit) && Land(b, (int)b[x, y].Target.x, (int)b[x, y].Target.y, passed, taps, route);
+                int ex = (int)b[x, y].Target.x, ey = (int)b[x, y].Target.y;
+                return b[ex, ey].Type == T.Portal && passed.Add(b[ex, ey]) && Land(b, ex, ey, passed, taps, route);
             case T.MoveLine: case T.MoveBoard: case T.Swap:
                 var n = new Cell[w, h];
                 for (int i = 0; i < w; i++)
