@@ -34,7 +34,7 @@ public class BlockCount : SpecialBlock
             case CountTypes.Line:
                 // The line scan starts one cell past this tile in the given direction, so the tile
                 // itself is never counted.
-                Sweeper.Coord currentBlockCoord = GetComponentInParent<GridCell>().GridIndex;
+                Sweeper.Coord currentBlockCoord = GetComponentInParent<GridCell>().GridIndex.Clone();
                 switch(direction)
                 {
                     case Sweeper.Directions.Up:

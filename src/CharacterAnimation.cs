@@ -157,6 +157,8 @@ public class CharacterAnimation : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
         ClawT.gameObject.SetActive(false);
+        // Hidden, it goes back to where the grab began, so the next descent starts there.
+        ClawAnimator.transform.position = from + Vector3.up * m_Distance;
         if(Evt_AnimEnded != null)
         {
             Evt_AnimEnded();

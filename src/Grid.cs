@@ -172,9 +172,8 @@ public class Grid : MonoBehaviour
         }
 
 
-        // Setting this to null makes the next ClearAdjacentList create a fresh list, without
-        // turning off highlights from the previous board.
-        m_AdjacentBlocks = null;
+        // Turns off the highlights of the last move targets before the board starts again.
+        ClearAdjacentList();
 
         RefreshGuides();
 
@@ -1769,6 +1768,10 @@ public class Grid : MonoBehaviour
                                          .setEaseOutBack().setOnComplete(t);
 
 
+                    }
+                    else
+                    {
+                        GetCell(i, j).SetSpriteLayer(0);
                     }
                 }
 

@@ -99,25 +99,17 @@ public class GridCell : MonoBehaviour
             ToggleCover(false);
         }
 
-        // Only Red tiles keep the crack object; for others it is destroyed, so CrackObj must not
-        // be used on them afterwards.
-        if (Type != Types.Red) {
-            if (fromEditor == true) {
-                DestroyImmediate(this.CrackObj);
-            } else {
-                Destroy(this.CrackObj);
-            }
-        }
+        // Only Red tiles show the crack object; others hide it, so a tile made Red again has it.
+        this.CrackObj.SetActive(Type == Types.Red);
 
         transform.Find("Sprite").Find("Block Shadow").GetComponent<SpriteRenderer>().sprite = 
             Type == Types.Count ? RadialShadow : RegularShadow;
     }
 
     public void ActivateBlock() {
-        this.PlayerPassed = true;
-        // Clearing the flag must come after PlayerPassed is set? No: SetFlag ignores passed tiles,
-        // so a flag on this tile stays set and no FlagOff event fires.
+        // The flag is cleared before the tile counts as passed, since SetFlag ignores passed tiles.
         this.SetFlag(false);
+        this.PlayerPassed = true;
 
         Block b = transform.GetComponentInChildren<Block>();
 

@@ -51,9 +51,10 @@ public class MenuPause : MonoBehaviourSingleton<MenuPause> {
 		LeanTween.color(BlackBg, Color.black * BgAlpha, FadeDuration)
 			.setEaseOutCirc();
 
-		// The content slides in only after WaitTime, letting the background darken first;
-		// unpausing hides both at once.
+		// The content slides in only after WaitTime, letting the background darken first, and not
+		// at all when unpaused meanwhile; unpausing hides both at once.
 		GameManager.instance.CallDelayed(() => {
+			if(State != States.Paused) return;
 			LeanTween.cancel(Content);
 			LeanTween.move(Content, Vector3.zero, SlideDuration)
 				.setEaseOutBack();

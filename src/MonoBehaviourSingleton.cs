@@ -20,9 +20,9 @@ public class MonoBehaviourSingleton<T> : MonoBehaviour where T : Component
 					
 				if(_instance == null)
 				{
-					GameObject go = (GameObject) GameObject.Instantiate(GlobalPrefabs.Prefabs[typeof(T).Name]);
-            		if (go != null) {
-						_instance = go.GetComponent<T>();
+					GameObject go = null;
+            		if (GlobalPrefabs.Prefabs != null && GlobalPrefabs.Prefabs.TryGetValue(typeof(T).Name, out go)) {
+						_instance = GameObject.Instantiate(go).GetComponent<T>();
 					} else { 
 						// Falls back to a hidden, unsaved object carrying a new component.
 						go = new GameObject();

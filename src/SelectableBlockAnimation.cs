@@ -50,7 +50,7 @@ public class SelectableBlockAnimation : MonoBehaviour
             // Pulses alpha between minAlpha and 1 with a one-second period, since PingPong of
             // timer*2 over length 1 takes 0.5s each way.
             srenderer.color = new Color(1, 1, 1, Mathf.Lerp(minAlpha, 1, Mathf.PingPong(m_Timer * 2, 1)));
-            m_Timer += Time.fixedDeltaTime;
+            m_Timer += Time.deltaTime;
         }
     }
 

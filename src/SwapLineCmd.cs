@@ -121,7 +121,7 @@ public class SwapLineCmd : Command {
         // Lets the last pair's lift and move finish before the layer reset and the finish event.
         yield return tweenWait;
 
-        yield return moveWait;
+        yield return new WaitForSeconds(switchTime);
 
         Grid.instance.GetPlayer().SetSpriteLayer(0);
 

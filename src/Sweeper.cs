@@ -72,12 +72,11 @@ public class Sweeper
         }
 
         /// <summary>
-        /// Hash is identity based while Equals compares values, so equal coords can land in
-        /// different hash buckets.
+        /// Hash follows the values, as Equals does, so equal coords land in the same bucket.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return X * 397 ^ Y;
         }
     
     }
@@ -290,9 +289,10 @@ public class Sweeper
 
     public static float ease_inout_quad(float currentTime, float initialValue, float changeInValue, float duration)
     {
-        // Uses neither duration scaling on the result nor the standard quadratic form; at mid time
-        // it returns changeInValue+initialValue.
+        // Quadratic in over the first half, out over the second; at mid time it returns half the
+        // change.
         float newTime = 2 * currentTime / duration;
-        return -Mathf.Pow( (newTime - 1), 2) + changeInValue + initialValue;
+        if (newTime < 1) return changeInValue / 2 * newTime * newTime + initialValue;
+        return -changeInValue / 2 * ((newTime - 1) * (newTime - 3) - 1) + initialValue;
     }
 }

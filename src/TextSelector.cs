@@ -63,15 +63,15 @@ public class TextSelector : MonoBehaviour
     public IEnumerator SetCountAnimated(int value)
     {
 
-        // The enlarge animation is expected to start a legacy Animation clip; the loop below waits
-        // at least one frame and until it stops.
+        // The enlarge animation tweens this object; the loop below waits at least one frame and
+        // until the tween ends.
         AnimEnlarge(null);
 
         // Let animation be complete before switching
         do
         {
             yield return null;
-        } while (AnimComponent.isPlaying);
+        } while (LeanTween.isTweening(gameObject));
 
         SetCount(value);
 

@@ -139,4 +139,5 @@ public static class LeanTween
     public static void cancel(RectTransform rt) { if (rt != null) cancel(rt.gameObject); }
     public static void cancel(int uniqueId) { s_Tweens.RemoveAll(d => d.uniqueId == uniqueId); }
     public static bool isTweening(int uniqueId) { return s_Tweens.Any(d => d.uniqueId == uniqueId); }
+    public static bool isTweening(GameObject go) { return s_Tweens.Any(d => ReferenceEquals(d.m_Target, go)); }
 }

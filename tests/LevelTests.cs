@@ -150,12 +150,18 @@ public class LevelTests
         foreach (int[] step in route.Take(route.Count - 1))
         {
             GridCell target = g.GetCell(step[0], step[1]);
+            if (target.Type == T.Throw)
+            {
+                GameManager.instance.CurrentProgression.EnableFlag = true;
+                int d = (int)target.GetComponentInChildren<BlockThrow>().MoveDirection;
+                s.Execute("hold " + (step[0] + 2 * Dx[d]) + " " + (step[1] + 2 * Dy[d]));
+            }
             Tap(s, step, 2f);
             // A portal counts when its entrance took the hero to the exit.
             if (target.IsEntry) Assert.Equal((T.Portal, false), (Hero().Type, Hero().IsEntry));
             if (target.Type != T.Blue && target.Type != T.Portal || target.IsEntry) kinds.Add(target.Type);
             // The hero stands on a passed tile next to the route's next step (a throw lands two on).
-            Assert.True(Hero().PlayerPassed && !Hero().IsCovered);
+            Assert.True(Hero().PlayerPassed && !Hero().IsCovered && !Hero().IsFlagged);
             Assert.Same(Hero(), g.GetCell(Hero().GridIndex.X, Hero().GridIndex.Y));
             for (int x = 0; x < g.Width; x++)
                 Assert.Equal(Enumerable.Range(0, g.Height).Count(y => g.GetCell(x, y).Type == T.Red).ToString(), g.ColumnNumbers[x].Txt.text);
@@ -261,6 +267,11 @@ public class LevelTests
         Tap(s, route[0]);
         Assert.Equal(T.Start, Hero().Type);
         Assert.Equal("", s.Execute("click Pause Resume"));
+        // Resumed before the menu slid in, it stays out of view.
+        s.Execute("click Pause");
+        s.Execute("click Pause Resume");
+        s.Execute("wait 1");
+        Assert.True(MenuPause.Instance.Content.anchoredPosition.y < -1000);
         Tap(s, route[0]);
         Assert.NotEqual(T.Start, Hero().Type);
 

@@ -72,11 +72,16 @@ public class MapTests
         s.Execute("level 1 2");
         s.Execute("wait 3");
         Assert.Equal(1, SceneManager.GetSceneAt(1).buildIndex);
-        s.Execute("level 1 1");
-        s.Execute("wait 1.2");
         CharacterAnimation hero = Object.FindObjectOfType<CharacterAnimation>();
+        Vector3 claw = hero.ClawAnimator.transform.position, clawAtEnd = Vector3.zero;
+        hero.Evt_AnimEnded += () => clawAtEnd = hero.ClawAnimator.transform.position;
+        s.Execute("level 1 1");
+        s.Execute("wait 0.4");
+        Assert.Equal(1.1f, ButtonLevel.SelectedButton.transform.localScale.x, 2);
+        s.Execute("wait 0.8");
         Assert.Equal(hero.ClawBaseT, hero.CharT.parent);
         s.Execute("wait 4");
+        Assert.True((claw - clawAtEnd).magnitude < 0.01f);
         Assert.Equal(3, SceneManager.GetSceneAt(1).buildIndex);
         Assert.Equal(1, GameManager.instance.GetCurrentLevel().Index);
     }
