@@ -1074,6 +1074,8 @@ public class Grid : MonoBehaviour
 
         Action deleteOldAndPlaceNewOnes = delegate
         { 
+            // A level left meanwhile has destroyed this grid; the next level's hero is left alone.
+            if (this == null) return;
             m_Cells = gridCopy;
 
 

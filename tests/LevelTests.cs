@@ -90,14 +90,14 @@ public class LevelTests
     }
 
     /// <summary>Walks the route until a hazard is next to the hero, and steps on it.</summary>
-    static void DieOnce(Session s, List<int[]> route)
+    static void DieOnce(Session s, List<int[]> route, float wait = 5f)
     {
         for (int k = 0; ; k++)
         {
             GridCell red = Grid.instance.GetAdjacentCubes().FirstOrDefault(c => c.Type == T.Red);
             if (red != null)
             {
-                Tap(s, new[] { red.GridIndex.X, red.GridIndex.Y }, 5f);
+                Tap(s, new[] { red.GridIndex.X, red.GridIndex.Y }, wait);
                 return;
             }
             Tap(s, route[k]);
@@ -275,11 +275,14 @@ public class LevelTests
         Tap(s, route[0]);
         Assert.NotEqual(T.Start, Hero().Type);
 
+        // Retried just after a death, the new board's hero is not taken by the old restart.
+        DieOnce(s, route, 1f);
         Grid before = Grid.instance;
         Assert.Equal("", s.Execute("click Retry"));
         s.Execute("wait 12");
         Assert.NotSame(before, Grid.instance);
         Assert.Equal(T.Start, Hero().Type);
+        Assert.NotEmpty(Grid.instance.GetAdjacentCubes());
 
         foreach (int[] step in Route(Grid.instance.Board)) Tap(s, step);
         s.Execute("wait 5");
