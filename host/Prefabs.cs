@@ -122,7 +122,6 @@ namespace Host
         static GameObject TextSelector(string name)
         {
             GameObject root = Make.Obj(name);
-            root.AddComponent<Animation>();
             TextSelector selector = root.AddComponent<TextSelector>();
             selector.TextColor = Sweeper.Types.Red;
             selector.Lamp = Make.Sprite("Lamp", root.transform);

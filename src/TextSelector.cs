@@ -14,14 +14,7 @@ public class TextSelector : MonoBehaviour
     public bool CountUntilBlock = true;
     private bool m_SpriteOn = false;
 
-    private Animation AnimComponent;
-
     private int m_Count = 0;
-
-    private void Awake()
-    {
-        AnimComponent = GetComponent<Animation>();
-    }
 
     /// <summary>
     /// Repeated values are ignored, so the lamp and text animate only on real changes.
