@@ -105,7 +105,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J5_GeneratedLevelShowsItsCountsAndIsWalkedFromStartToEnd()
+    public void GeneratedLevelShowsItsCountsAndIsWalkedFromStartToEnd()
     {
         Session s = Play("3", 2, 2, 5, "isl3\t1", "3:2\t1");
         Grid g = Grid.instance;
@@ -140,7 +140,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J6_SpecialTilesActAndTheWalkGoesOnToEnd()
+    public void SpecialTilesActAndTheWalkGoesOnToEnd()
     {
         string[] stars = { "1:3\t1", "1:3S\t3", "1:4\t1", "1:4S\t3", "1:5\t1", "1:5S\t3", "isl4\t1", "4:1\t1" };
         Session s = Play("4", 1, 3, 2, stars);
@@ -174,7 +174,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J7_DeathsRestartWithTheTileOpenShowTheHintThenFail()
+    public void DeathsRestartWithTheTileOpenShowTheHintThenFail()
     {
         Session s = Play("1", 2, 0, 3);
         Grid g = Grid.instance;
@@ -208,7 +208,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J8_J15_WinningKeepsTheStarsAndUnlocksTheNextLevelAcrossARestart()
+    public void WinningKeepsTheStarsAndUnlocksTheNextLevelAcrossARestart()
     {
         Session s = Play("1", 2, 0, 4);
         foreach (int[] step in Route(Grid.instance.Board)) Tap(s, step);
@@ -224,14 +224,14 @@ public class LevelTests
         Assert.Contains("1:2S\t3", saved);
         Assert.Contains("1:3\t1", saved);
 
-        // J15: the progress is still there when the host starts again.
+        // The progress is still there when the host starts again.
         s = new Session(PlayerPrefs.FilePath);
         s.Execute("wait 4");
         Assert.Contains("[2 unlocked 3*] [3 unlocked 0*]", s.Execute("show"));
     }
 
     [Fact]
-    public void J9_HoldFlagsAndUnflagsOnlyWhenFlagsAreEnabled()
+    public void HoldFlagsAndUnflagsOnlyWhenFlagsAreEnabled()
     {
         Session s = Play("1", 2, 0, 6);
         Grid g = Grid.instance;
@@ -257,7 +257,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J10_PauseBlocksTapsRetryReloadsAndNextPlaysTheNextLevel()
+    public void PauseBlocksTapsRetryReloadsAndNextPlaysTheNextLevel()
     {
         Session s = Play("1", 2, 0, 7);
         List<int[]> route = Route(Grid.instance.Board);

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Start, the map, settings and progress (J1-J4, J11, J14) and Progression's state rules.</summary>
+/// <summary>Start, the map, settings and progress and Progression's state rules.</summary>
 public class MapTests
 {
     /// <summary>A session on a fresh progress file holding the given "key\tvalue" lines.</summary>
