@@ -96,9 +96,9 @@ public class Grid : MonoBehaviour
 
     public void SetShown(bool value)
     {
-        SpriteRenderer[] all_spiteRenders = gameObject.GetComponentsInChildren<SpriteRenderer>();
-        for (int i = 0; i < all_spiteRenders.Length; i++)
-            all_spiteRenders[i].enabled = value;
+        SpriteRenderer[] all_spriteRenderers = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        for (int i = 0; i < all_spriteRenderers.Length; i++)
+            all_spriteRenderers[i].enabled = value;
         
         TextMesh[] all_textMeshes = gameObject.GetComponentsInChildren<TextMesh>();
         for (int i = 0; i < all_textMeshes.Length; i++)
@@ -198,11 +198,11 @@ public class Grid : MonoBehaviour
     {
         for (int i = 0; i < Width; i++)
         {
-            for (int i2 = 0; i2 < Height; i2++)
+            for (int j = 0; j < Height; j++)
             {
-                if (GetCell(i, i2).GetComponentInChildren<SpecialBlock>() != null)
+                if (GetCell(i, j).GetComponentInChildren<SpecialBlock>() != null)
                 {
-                    Animation anim = GetCell(i, i2).GetComponentInChildren<SpecialBlock>().Anim;
+                    Animation anim = GetCell(i, j).GetComponentInChildren<SpecialBlock>().Anim;
 
                     if (anim != null)
                     {
@@ -219,11 +219,11 @@ public class Grid : MonoBehaviour
                     }
 
 
-                    ParticleSystem particle = GetCell(i, i2).GetComponentInChildren<SpecialBlock>().Particle;
+                    ParticleSystem particle = GetCell(i, j).GetComponentInChildren<SpecialBlock>().Particle;
 
                     if (particle != null)
                     {
-                        if (GetCell(i, i2).Type != Sweeper.Types.Portal || GetCell(i, i2).IsEntry)
+                        if (GetCell(i, j).Type != Sweeper.Types.Portal || GetCell(i, j).IsEntry)
                         {
                             if (on)
                             {
@@ -287,9 +287,9 @@ public class Grid : MonoBehaviour
     public void RefreshRadials()
     {
         ClearAllBlockEvents();
-        foreach (var v in m_Radials)
+        foreach (var radial in m_Radials)
         {
-            v.ActivateBlock();
+            radial.ActivateBlock();
         }
     }
 
@@ -360,7 +360,7 @@ public class Grid : MonoBehaviour
                 for (int j = 0; j < Width; j++)
                 {
                     GameObject cell = Instantiate(cell_prefab, Vector3.zero, Quaternion.identity);
-                    cell.transform.SetParent(holder.transform);
+                    cell.transform.SetParent(holder);
                     // Offsets by half the board so it is centred. With Width 4 and SpacingX 2, the
                     // columns sit at -3, -1, 1 and 3.
                     cell.transform.localPosition = new Vector3((-Width / 2f + j + 0.5f) * SpacingX, (-Height / 2f + i + 0.5f) * SpacingY, 0f);
@@ -490,7 +490,7 @@ public class Grid : MonoBehaviour
 
     public int CountAround(Sweeper.Types type, GridCell selector)
     {
-        int num = 0;
+        int count = 0;
         int x = selector.GridIndex.X;
         int y = selector.GridIndex.Y;
 
@@ -507,12 +507,12 @@ public class Grid : MonoBehaviour
                 if ((x + j) >= 0 && (x + j) < Width && (y + i) >= 0 && (y + i) < Height && 
                     GetCell(x + j, y + i).Type == type && !GetCell(x + j, y + i).IsEnd && !GetCell(x + j, y + i).IsStart)
                 {
-                    num++;
+                    count++;
                 }
             }
         }
 
-        return num;
+        return count;
     }
 
     /// <param name="partialCount">
@@ -562,15 +562,15 @@ public class Grid : MonoBehaviour
                 break;
             
             case Sweeper.Directions.Left:
-                for (int i2 = x; (i2 >= 0); i2--)
+                for (int column = x; (column >= 0); column--)
                 {
-                    if (partialCount && GetCell(i2, y).Type == Sweeper.Types.Count &&
-                        GetCell(i2, y).GetComponentInChildren<BlockCount>().CountType == BlockCount.CountTypes.Line)
+                    if (partialCount && GetCell(column, y).Type == Sweeper.Types.Count &&
+                        GetCell(column, y).GetComponentInChildren<BlockCount>().CountType == BlockCount.CountTypes.Line)
                     {
                         break;
                     }
 
-                    if (GetCell(i2, y).Type == type && !GetCell(i2, y).IsEnd && !GetCell(i2, y).IsStart)
+                    if (GetCell(column, y).Type == type && !GetCell(column, y).IsEnd && !GetCell(column, y).IsStart)
                     {
                         result++;
                     }
@@ -611,16 +611,16 @@ public class Grid : MonoBehaviour
 
     public void ToggleAllCovers(bool active, bool animated)
     {
-        Transform transform = this.transform.Find("Block Holder");
+        Transform holder = transform.Find("Block Holder");
 
-        if (transform == null)
+        if (holder == null)
         {
             Debug.Log("There is no Block Holder");
             return;
         }
 
 
-        foreach (Transform item in transform)
+        foreach (Transform item in holder)
         {
             GridCell component = item.GetComponent<GridCell>();
 
@@ -741,7 +741,7 @@ public class Grid : MonoBehaviour
 
         ClearAdjacentList();
 
-        Sweeper.Coord[] array = new Sweeper.Coord[]
+        Sweeper.Coord[] offsets = new Sweeper.Coord[]
         {
                 new Sweeper.Coord(0, 1),
                 new Sweeper.Coord(0, -1),
@@ -749,11 +749,11 @@ public class Grid : MonoBehaviour
                 new Sweeper.Coord(-1, 0)
         };
 
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < offsets.Length; i++)
         {
             // GetCell returns null off the board, so edge neighbours drop out through the null
             // check below.
-            var cell = GetCell((pos + array[i]).X, (pos + array[i]).Y);
+            var cell = GetCell((pos + offsets[i]).X, (pos + offsets[i]).Y);
 
             // Passed cells and Count cells can never be stepped on.
             if (cell && cell.PlayerPassed == false && cell.Type != Sweeper.Types.Count)
@@ -762,9 +762,9 @@ public class Grid : MonoBehaviour
             }
         }
 
-        foreach (var i in m_AdjacentBlocks)
+        foreach (var cell in m_AdjacentBlocks)
         {
-            i.transform.Find("Sprite").Find("Selectable").GetComponent<SelectableBlockAnimation>().TurnOn();
+            cell.transform.Find("Sprite").Find("Selectable").GetComponent<SelectableBlockAnimation>().TurnOn();
         }
     }
 
@@ -772,16 +772,16 @@ public class Grid : MonoBehaviour
     private void SetPlayerToBlock(Vector3 worldPos)
     {
 
-        RaycastHit[] array = Physics.RaycastAll(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(worldPos)));
+        RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(worldPos)));
     
 
         // Uses the first hit with a GridCell, in whatever order RaycastAll returns. If nothing is
         // hit, cell is null and the next line throws.
-        var cell = Array.Find(Array.ConvertAll(array, delegate (RaycastHit t)
+        var cell = Array.Find(Array.ConvertAll(hits, delegate (RaycastHit hit)
         {
-            GridCell component = t.transform.GetComponent<GridCell>();
+            GridCell component = hit.transform.GetComponent<GridCell>();
             return component ? component : null;
-        }), (GridCell rb) => rb != null);
+        }), (GridCell hitCell) => hitCell != null);
 
         
         PlayerObject.transform.SetParent(cell.transform);
@@ -1573,9 +1573,6 @@ public class Grid : MonoBehaviour
 
     public IEnumerator Anim_Tutorial(bool callReady = false, bool shake = false)
     {
-        // This local hides the field of the same name but uses the same lift distance.
-        int offset = 40;
-
         //disable nums
         for (int x = 0; x < Width; x++)
         {
@@ -1641,11 +1638,11 @@ public class Grid : MonoBehaviour
 
                     // Scales up to 1.2 and back, then restores sprite layer 0 once the bounce
                     // ends.
-                    Action t = delegate {
+                    Action shrinkBack = delegate {
                         Action onComplete = delegate { GetCell(i, j).SetSpriteLayer(0); };
                         LeanTween.scale(GetCell(i, j).gameObject, Vector3.one, 0.2f).setEaseInSine().setOnComplete(onComplete); 
                     };
-                    LeanTween.scale(GetCell(i, j).gameObject, Vector3.one * 1.2f, 0.2f).setEaseOutBack().setOnComplete(t);
+                    LeanTween.scale(GetCell(i, j).gameObject, Vector3.one * 1.2f, 0.2f).setEaseOutBack().setOnComplete(shrinkBack);
                     
 
 
@@ -1671,8 +1668,6 @@ public class Grid : MonoBehaviour
 
     public IEnumerator Anim_Radial(bool callReady = false, bool shake = false)
     {
-        int offset = 40;
-
         List<GridCell> radials = new List<GridCell>();
 
         for (int i = 0; i < Width; i++)
@@ -1761,13 +1756,13 @@ public class Grid : MonoBehaviour
                         GetCell(i, j).Feedback("reset");
 
 
-                        Action t = delegate {
+                        Action shrinkBack = delegate {
                             Action onComplete = delegate { GetCell(i, j).SetSpriteLayer(0); } ;
                             LeanTween.scale(GetCell(i, j).gameObject, Vector3.one, 0.2f).setEaseInSine().setOnComplete(onComplete); 
                         };
 
                         LeanTween.scale(GetCell(i, j).gameObject, Vector3.one * 1.2f, 0.2f)
-                                         .setEaseOutBack().setOnComplete(t);
+                                         .setEaseOutBack().setOnComplete(shrinkBack);
 
 
                     }
