@@ -52,8 +52,7 @@ public class BlockCount : SpecialBlock
                 }
                 // Unlike the surrounding case, the line count is retweened on every activation
                 // even when unchanged.
-                int countLine = Grid.instance.CountOnLineUntil(Sweeper.Types.Red, direction, false, currentBlockCoord);
-                SetCount(countLine);
+                SetCount(Grid.instance.CountOnLineUntil(Sweeper.Types.Red, direction, false, currentBlockCoord));
                 break;
         } 
     }

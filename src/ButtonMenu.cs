@@ -25,8 +25,7 @@ public class ButtonMenu : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 
 		// The action is chosen from the first space-separated word of the object name, so "Retry
 		// Button" acts as Retry.
-		string[] s = transform.name.Split();
-		string method = s[0];
+		string method = transform.name.Split()[0];
 		SceneLevel sl = FindObjectOfType<SceneLevel>();
 
 		switch(method) {

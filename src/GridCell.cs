@@ -115,8 +115,7 @@ public class GridCell : MonoBehaviour
 
         if (this.IsSpecial() && (b as SpecialBlock).Particle) {
             //Stop particle system
-            ParticleSystem particle = (b as SpecialBlock).Particle;
-            particle.Stop();
+            (b as SpecialBlock).Particle.Stop();
         }
 
         // Listeners run before the block's own Activate, so they see the tile as passed and

@@ -114,7 +114,7 @@ public class Player : MonoBehaviour {
 
 		if(m_CanWalk && Grid.instance.GetAdjacentCubes().Contains(gridCell))
 		{
-			if((int)gridCell.Type == (int)Sweeper.Types.Blue)
+			if(gridCell.Type == Sweeper.Types.Blue)
 			{
 				SoundEffectsPlayer.Instance.PlaySpecificPitch("sfx-tile-azul", BlueCube.bluePitch, false);
 				

@@ -24,7 +24,7 @@ public class SceneLevel : GameScene
     public SceneTutorialAbstract[] TutorialObjs;
 
     private bool GridSuccessfullyGenerated = false;
-    private int TUTORIAL_ID;
+    private int TutorialIndex;
 
     public void Start()
     {
@@ -44,9 +44,9 @@ public class SceneLevel : GameScene
             }
 
             // EntryTutorialId is 1-based; a value of 0 or above TutorialObjs.Length throws here.
-            TUTORIAL_ID = GameManager.instance.GetCurrentLevel().EntryTutorialId - 1;
-            TutorialObjs[TUTORIAL_ID].gameObject.SetActive(true);
-            TutorialObjs[TUTORIAL_ID].PreEnter();
+            TutorialIndex = GameManager.instance.GetCurrentLevel().EntryTutorialId - 1;
+            TutorialObjs[TutorialIndex].gameObject.SetActive(true);
+            TutorialObjs[TutorialIndex].PreEnter();
             
         }
         else
@@ -182,15 +182,15 @@ public class SceneLevel : GameScene
         else
         {
             
-            var islandIndex   = GameManager.instance.GetCurrentIslandIndexPair();
-            var levelIndex = GameManager.instance.GetCurrentLevel();
+            var islandPair = GameManager.instance.GetCurrentIslandIndexPair();
+            var level = GameManager.instance.GetCurrentLevel();
             // Label is island Id, then the level Index, e.g. island 2 level 5 gives "LEVEL 2-5".
-            txt = "LEVEL " + islandIndex.Island.Id + "-" + levelIndex.Index;
+            txt = "LEVEL " + islandPair.Island.Id + "-" + level.Index;
         }
 
-        foreach (var txt2 in LevelTexts)
+        foreach (var levelText in LevelTexts)
         {
-            txt2.text = txt;
+            levelText.text = txt;
         }
     }
 
@@ -201,16 +201,16 @@ public class SceneLevel : GameScene
     public void NextTutorial()
     {
         // Toggle current tutorial
-        TutorialObjs[TUTORIAL_ID].gameObject.SetActive(false);
+        TutorialObjs[TutorialIndex].gameObject.SetActive(false);
 
         // Advance tutorial
-        TUTORIAL_ID++;
+        TutorialIndex++;
 
         // Toggle next tutorial
-        TutorialObjs[TUTORIAL_ID].gameObject.SetActive(true);
+        TutorialObjs[TutorialIndex].gameObject.SetActive(true);
 
         // Pre Enter
-        TutorialObjs[TUTORIAL_ID].PreEnter();
+        TutorialObjs[TutorialIndex].PreEnter();
 
     }
 

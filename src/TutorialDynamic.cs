@@ -254,8 +254,7 @@ public class TutorialDynamic : MonoBehaviour
 		Text hint = TutorialMessageObj.transform.Find("Hint").GetComponent<Text>();
 		hint.text = "Sempre use os blocos especiais.";
 
-		float wait = 0.25f;
-		yield return new WaitForSeconds(wait);
+		yield return new WaitForSeconds(0.25f);
 
 		Button butt = TutorialMessageObj.GetComponentInChildren<Button>();
 		butt.onClick.RemoveAllListeners();
@@ -281,8 +280,7 @@ public class TutorialDynamic : MonoBehaviour
 		Text hint = TutorialMessageObj.transform.Find("Hint").GetComponent<Text>();
 		hint.text = "Novo elemento: agora você pode usar bandeirinhas para marcar um quadrado em que sabe que existe uma armadilha.";
 
-		float wait = 0.25f;
-		yield return new WaitForSeconds(wait);
+		yield return new WaitForSeconds(0.25f);
 
 		Button butt = TutorialMessageObj.GetComponentInChildren<Button>();
 		butt.onClick.RemoveAllListeners();
