@@ -26,8 +26,7 @@ public class BlockPortal : SpecialBlock {
     {
         if(CellType == Type.Entrance)
         {
-            System.Action acao = () => { SwapPlayerMaterial(WhiteMaterial); };
-            GameManager.instance.CallDelayed(acao, 0.4f);
+            GameManager.instance.CallDelayed(() => { SwapPlayerMaterial(WhiteMaterial); }, 0.4f);
             GameManager.instance.CallDelayed(() => { Teleport(); }, 0.5f);
             ParticleIn.Play(true);
         }
@@ -53,8 +52,7 @@ public class BlockPortal : SpecialBlock {
         CmdManager.ExecCommand(c);
 
         // The player's normal material comes back 0.1 s after the teleport command starts.
-        System.Action acao = () => { SwapPlayerMaterial(SpriteMaterial); };
-        GameManager.instance.CallDelayed(acao, 0.1f);
+        GameManager.instance.CallDelayed(() => { SwapPlayerMaterial(SpriteMaterial); }, 0.1f);
     }
 
     public override void LoadSprite()

@@ -310,7 +310,7 @@ public class ButtonLevel : MonoBehaviour
         // The scene change waits 0.3 s, the same as the click scale animation, so the grow
         // finishes first.
         GameManager.instance.CallDelayed(m_TitleScreen.Button_Play, 0.3f);
-        SoundEffectsPlayer.Instance.Play("sfx-fase-selecionada", false, aspitchVariation: 0.9f);
+        SoundEffectsPlayer.Instance.Play("sfx-fase-selecionada", false, minPitch: 0.9f);
     }
     private IEnumerator AnimateButton_Click(float duration)
     {

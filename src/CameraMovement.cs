@@ -111,7 +111,7 @@ public class CameraMovement : MonoBehaviourSingleton<CameraMovement>
                 {
                     if(soundConditions)
                         if(IslandId != m_NextIslandId)
-                    SoundEffectsPlayer.Instance.Play("sfx-ilha-swipe", false, aspitchVariation: 0.9f);
+                    SoundEffectsPlayer.Instance.Play("sfx-ilha-swipe", false, minPitch: 0.9f);
 
                     Islands[IslandId].GetComponent<ScreenAnimator>().PlaySound = false;
                     Islands[m_NextIslandId].GetComponent<ScreenAnimator>().PlaySound = true;

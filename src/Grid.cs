@@ -1127,11 +1127,11 @@ public class Grid : MonoBehaviour
 
         yield return new WaitForSeconds(0.3f);
 
-        MonoBehaviourSingleton<UpperBar>.Instance.HideButtons();
+        UpperBar.Instance.HideButtons();
 
         yield return new WaitForSeconds(0.1f);
 
-        MonoBehaviourSingleton<EndLevelMenu>.Instance.Show(EndLevelMenu.EndLevelTypes.Next);
+        EndLevelMenu.Instance.Show(EndLevelMenu.EndLevelTypes.Next);
 
         
         GameManager.instance.Won(m_Lives);
@@ -1156,7 +1156,7 @@ public class Grid : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
 
-        MonoBehaviourSingleton<EndLevelMenu>.Instance.Show(EndLevelMenu.EndLevelTypes.Retry);
+        EndLevelMenu.Instance.Show(EndLevelMenu.EndLevelTypes.Retry);
 
         // Static tutorials never report a loss.
         if (!IsTutorialStatic)

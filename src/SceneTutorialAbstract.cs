@@ -13,7 +13,7 @@ public abstract class SceneTutorialAbstract : MonoBehaviour
     {
         get
         {
-            return MonoBehaviourSingleton<GameScene>.Instance as SceneLevel;
+            return GameScene.Instance as SceneLevel;
         }
     }
 

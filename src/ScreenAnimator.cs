@@ -36,12 +36,12 @@ public class ScreenAnimator : MonoBehaviour
     /// </summary>
     private IEnumerator Animate()
     {
-        int n = 0;
+        int elementIndex = 0;
 
         while (Active)
         {
             // Static thing
-            int static_n     = 0;
+            int staticIndex = 0;
             int frame_count  = 0;
 
             float elapsed = 0f;
@@ -59,23 +59,23 @@ public class ScreenAnimator : MonoBehaviour
                 elapsed = Mathf.Min(duration, elapsed + Time.deltaTime);
                 // FrameDuration frames per static sprite, alternating indices 0 and 1;
                 // StaticSprites needs at least two entries and FrameDuration must be non-zero.
-                static_n = (frame_count / FrameDuration) % 2;
+                staticIndex = (frame_count / FrameDuration) % 2;
                 
-                ScreenImage.sprite = StaticSprites[static_n];
+                ScreenImage.sprite = StaticSprites[staticIndex];
                 
                 // Starts static first, so the sound is well synced.
                 frame_count++;
                 yield return null; 
             }
 
-            ScreenImage.sprite = AllSprites[(int)Elements[n]];
+            ScreenImage.sprite = AllSprites[(int)Elements[elementIndex]];
             // The still image is always held for MaxTime, regardless of the random static
             // duration.
             yield return new WaitForSeconds(MaxTime);
 
             if (Random.Range(0, 100) < ChanceOfSwapping)
             {
-                n = (n + 1) % (Elements.Length);
+                elementIndex = (elementIndex + 1) % (Elements.Length);
             }
         }
 

@@ -33,12 +33,12 @@ public class SoundEffectsPlayer : MonoBehaviourSingletonPersistent<SoundEffectsP
     /// <summary>
     /// With skipIfPlaying, a clip that is still playing is not started again.
     /// </summary>
-    public void Play(string id, bool loop, bool skipIfPlaying = false, float aspitchVariation = 1f, float maxPitch = 1.1f)
+    public void Play(string id, bool loop, bool skipIfPlaying = false, float minPitch = 1f, float maxPitch = 1.1f)
     {
         AudioClip clip = Resources.Load<AudioClip>("Sounds/" + id);
         if (skipIfPlaying && m_Sources.Exists(s => s.isPlaying && s.clip == clip)) return;
 
-        PlaySpecificPitch(id, Random.Range(aspitchVariation, maxPitch), loop);
+        PlaySpecificPitch(id, Random.Range(minPitch, maxPitch), loop);
     }
 
     public void PlaySpecificPitch(string id, float pitch, bool loop)

@@ -35,7 +35,7 @@ public class SpecialIslandObject : IslandObject
                 elem.AnimType = SceneLevelSelect.AnimStackElem.AnimTypes.Special;
                 elem.Obj = this.StarCounter.gameObject;
 
-                (MonoBehaviourSingleton<GameScene>.Instance as SceneLevelSelect).AnimStack.Push(elem);
+                (GameScene.Instance as SceneLevelSelect).AnimStack.Push(elem);
                 
             }
 

@@ -17,7 +17,7 @@ public class SwapLineCmd : Command {
 
         switch (this.direction) {
             case Sweeper.Directions.Up: {
-                line = Mathf.RoundToInt(selector.GridIndex.Y);
+                line = selector.GridIndex.Y;
                 nextLine = line + 1;
                 dist = 1;
                 // Wrapping to the opposite edge makes the travel distance Height-1 cells instead
@@ -29,7 +29,7 @@ public class SwapLineCmd : Command {
                 break;
             }
             case Sweeper.Directions.Down: {
-                line = Mathf.RoundToInt(selector.GridIndex.Y);
+                line = selector.GridIndex.Y;
                 nextLine = line - 1;
                 dist = 1;
                 if (nextLine < 0) {
@@ -39,7 +39,7 @@ public class SwapLineCmd : Command {
                 break;
             }
             case Sweeper.Directions.Left: {
-                line = Mathf.RoundToInt(selector.GridIndex.X);
+                line = selector.GridIndex.X;
                 nextLine = line - 1;
                 dist = 1;
                 if (nextLine < 0) {
@@ -49,7 +49,7 @@ public class SwapLineCmd : Command {
                 break;
             }
             case Sweeper.Directions.Right: {
-                line = Mathf.RoundToInt(selector.GridIndex.X);
+                line = selector.GridIndex.X;
                 nextLine = line + 1;
                 dist = 1;
                 if (nextLine > Grid.instance.Width - 1) {
