@@ -125,7 +125,7 @@ public class ButtonLevel : MonoBehaviour
         {
             case States.Locked:
                 {
-                    MonoBehaviour.print("stage locked!");
+                    print("stage locked!");
                 }
                 break;
             case States.Unlocked:
@@ -174,8 +174,8 @@ public class ButtonLevel : MonoBehaviour
     /// </summary>
     public static ButtonLevel GetButton(string setId, int level)
     {
-        IslandObject aux1 = IslandObject.GetIsland(setId);
-        Transform[] levelsT = aux1.transform.Find("Levels")
+        IslandObject island = IslandObject.GetIsland(setId);
+        Transform[] levelsT = island.transform.Find("Levels")
                                           .Cast<Transform>()
                                           .ToArray();
         foreach (Transform levelT in levelsT)
@@ -194,7 +194,7 @@ public class ButtonLevel : MonoBehaviour
         Text levelText = transform.Find("Text").GetComponent<Text>();
         Image backImage = transform.Find("Back").GetComponent<Image>();
         Transform info = transform.Find("Info");
-        Image[] sprites = info.GetComponentsInChildren<Image>().ToArray();
+        Image[] sprites = info.GetComponentsInChildren<Image>();
         foreach (Image sprite in sprites)
         {
             sprite.enabled = false;
@@ -315,11 +315,10 @@ public class ButtonLevel : MonoBehaviour
     private IEnumerator AnimateButton_Click(float duration)
     {
         float elapsed = 0;
-        float total = duration;
-        while(elapsed < total)
+        while(elapsed < duration)
         {
-            elapsed = Mathf.Min(elapsed + Time.deltaTime, total);
-            float percent = Sweeper.ease_inout_quad(elapsed, 0, 1, total);
+            elapsed = Mathf.Min(elapsed + Time.deltaTime, duration);
+            float percent = Sweeper.ease_inout_quad(elapsed, 0, 1, duration);
             transform.localScale = Vector3.LerpUnclamped(Vector3.one, Vector3.one * 1.1f, percent);
             yield return null;
         }

@@ -98,7 +98,6 @@ public class CameraMovement : MonoBehaviourSingleton<CameraMovement>
             }
             if(Input.GetMouseButtonUp(0))
             {
-                bool soundConditions = true;
                 // Only a press shorter than m_SwipeTime counts as a swipe; a longer drag returns
                 // the camera to m_NextIslandId unchanged.
                 if(m_Elapsed > 0 && m_Elapsed < m_SwipeTime)
@@ -109,9 +108,8 @@ public class CameraMovement : MonoBehaviourSingleton<CameraMovement>
                 // While a return is running, a release does not retarget it.
                 if (MoveState != States.Returning)
                 {
-                    if(soundConditions)
-                        if(IslandId != m_NextIslandId)
-                    SoundEffectsPlayer.Instance.Play("sfx-ilha-swipe", false, minPitch: 0.9f);
+                    if(IslandId != m_NextIslandId)
+                        SoundEffectsPlayer.Instance.Play("sfx-ilha-swipe", false, minPitch: 0.9f);
 
                     Islands[IslandId].GetComponent<ScreenAnimator>().PlaySound = false;
                     Islands[m_NextIslandId].GetComponent<ScreenAnimator>().PlaySound = true;
@@ -158,24 +156,24 @@ public class CameraMovement : MonoBehaviourSingleton<CameraMovement>
     /// </summary>
     private bool CheckSwipe()
     {
-        Vector3 correction = m_TouchPoint - Input.mousePosition;
+        Vector3 swipe = m_TouchPoint - Input.mousePosition;
         
         // Compared with squared pixels, so m_SwipeLen is a squared length; 100 needs more than 10
         // px.
-        if (correction.sqrMagnitude > m_SwipeLen)
+        if (swipe.sqrMagnitude > m_SwipeLen)
         {
-            if (Mathf.Abs(correction.y) > Mathf.Abs(correction.x))
+            if (Mathf.Abs(swipe.y) > Mathf.Abs(swipe.x))
             {
                 // Aims one m_SwipeDisplacement from the camera along the main swipe axis, then
                 // picks the nearest island. Dragging upward gives a negative y, so the camera goes
                 // down, as when following the finger.
-                m_NextIslandId = ClosestIslandIndex(Camera.main.transform.parent.position + Vector3.up * m_SwipeDisplacement * (correction.y / Mathf.Abs(correction.y)));
+                m_NextIslandId = ClosestIslandIndex(Camera.main.transform.parent.position + Vector3.up * m_SwipeDisplacement * (swipe.y / Mathf.Abs(swipe.y)));
             }
             
             // When |x| equals |y| neither branch runs and the target stays the same.
-            if (Mathf.Abs(correction.x) > Mathf.Abs(correction.y))
+            if (Mathf.Abs(swipe.x) > Mathf.Abs(swipe.y))
             {
-                m_NextIslandId = ClosestIslandIndex(Camera.main.transform.parent.position + Vector3.right * m_SwipeDisplacement * (correction.x / Mathf.Abs(correction.x)));
+                m_NextIslandId = ClosestIslandIndex(Camera.main.transform.parent.position + Vector3.right * m_SwipeDisplacement * (swipe.x / Mathf.Abs(swipe.x)));
             }
 
             return true;

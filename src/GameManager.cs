@@ -79,8 +79,7 @@ public class GameManager : MonoBehaviour
         // Progress has to be loaded here, before any level lookup reads CurrentProgression.
         CurrentProgression.LoadState();
 
-        var musicPlayerInitData = new MusicPlayerInitData();
-        MusicPlayer.Instance.Init(musicPlayerInitData);
+        MusicPlayer.Instance.Init(new MusicPlayerInitData());
 
         var soundEffectsPlayerInitData = new SoundEffectsPlayerInitData();
         // These per-effect volumes are passed in at Init, so changes to them only apply from the
@@ -160,8 +159,7 @@ public class GameManager : MonoBehaviour
     {
         // This only works while the active scene is the level, which LoadAsync makes sure of by
         // activating slot 1.
-        int currentBuildIndex = SceneManager.GetActiveScene().buildIndex;
-        LoadAsync(currentBuildIndex);
+        LoadAsync(SceneManager.GetActiveScene().buildIndex);
     }
 
     public void CallAfterFrames(Action action, int frames)
@@ -189,14 +187,14 @@ public class GameManager : MonoBehaviour
         action();
     }
 
-    public void CallWhen(Action action, Func<bool> function)
+    public void CallWhen(Action action, Func<bool> condition)
     {
-        StartCoroutine(CoroutCallWhen(action, function));
+        StartCoroutine(CoroutCallWhen(action, condition));
     }
-    private IEnumerator CoroutCallWhen(Action action, Func<bool> function)
+    private IEnumerator CoroutCallWhen(Action action, Func<bool> condition)
     {
         // The condition is checked once per frame, and it never times out if it stays false.
-        while(function() == false)
+        while(condition() == false)
         {
             yield return null;
         }
@@ -291,8 +289,7 @@ public class GameManager : MonoBehaviour
             m_ActivatedTutorial = true;
 
             // first of all, assign camera to UI Canvas
-            Camera[] cameras = Camera.allCameras;
-            foreach (Camera camera in cameras)
+            foreach (Camera camera in Camera.allCameras)
             {
                 if (camera.name.Equals("UI Camera"))
                 {

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -28,21 +27,21 @@ public class IslandObject : MonoBehaviour {
 		{
 			Level[] levels = setInfo.Island.Levels;
 
-			foreach (Level l in levels)
+			foreach (Level level in levels)
 			{
-				if (l.Unlocked)
+				if (level.Unlocked)
 				{
 					// Level.Index is 1-based, so level 1 maps to btLevels[0]; this relies on the
 					// buttons being found in index order.
-					btLevels[l.Index - 1].State = ButtonLevel.States.Unlocked;
-					btLevels[l.Index - 1].Stars = l.Score;
+					btLevels[level.Index - 1].State = ButtonLevel.States.Unlocked;
+					btLevels[level.Index - 1].Stars = level.Score;
 					// Way N joins level N to the next one, so unlocking level 3 lights "Way (2)".
-					HighlightWay(btLevels[l.Index - 1].Level - 1);
+					HighlightWay(btLevels[level.Index - 1].Level - 1);
 				}
 				else
-					btLevels[l.Index - 1].State = ButtonLevel.States.Locked;
+					btLevels[level.Index - 1].State = ButtonLevel.States.Locked;
 
-				btLevels[l.Index - 1].UpdateAppearance();
+				btLevels[level.Index - 1].UpdateAppearance();
 			}
 		}
 	}
@@ -60,12 +59,12 @@ public class IslandObject : MonoBehaviour {
 	}
 
 	public static IslandObject GetIsland(string setId) {
-		IslandObject[] sets = FindObjectsOfType<IslandObject>().ToArray();
+		IslandObject[] sets = FindObjectsOfType<IslandObject>();
 
-		foreach (IslandObject s in sets)
+		foreach (IslandObject island in sets)
 		{
-			if (s.GetIslandId() == setId)
-				return s;
+			if (island.GetIslandId() == setId)
+				return island;
 		}
 
 		return null;
@@ -79,8 +78,7 @@ public class IslandObject : MonoBehaviour {
 		for(int x = 1; x <= 10; x++) {
 			Transform t = transform.Find("Levels").Find("Button Level (" + x + ")");
 			if(t != null) {
-				ButtonLevel btL = t.GetComponent<ButtonLevel>();
-				btL.Level = x;
+				t.GetComponent<ButtonLevel>().Level = x;
 			}
 		}
 	}

@@ -11,19 +11,19 @@ public class Progression : ScriptableObject {
 	/// Levels are restored only for islands saved as unlocked; missing keys keep asset defaults.
 	/// </summary>
 	public void LoadState() {
-		foreach(Island i in Islands) {
-			string setName = "isl" + i.Id;
+		foreach(Island island in Islands) {
+			string setName = "isl" + island.Id;
 			if(PlayerPrefs.HasKey(setName) && PlayerPrefs.GetInt(setName) == 1) {
-				i.Unlocked = true;
+				island.Unlocked = true;
 
 				// Check the state of all levels
-				foreach(Level l in i.Levels) {
+				foreach(Level level in island.Levels) {
 					// Keys look like "isl<Id>" for islands, "<Id>:<Index>" for levels and that key
 					// plus "S" for the score.
-					string levelName = string.Format("{0}:{1}", i.Id, l.Index);
+					string levelName = string.Format("{0}:{1}", island.Id, level.Index);
 					if(PlayerPrefs.HasKey(levelName) && PlayerPrefs.GetInt(levelName) == 1) {
-						l.Unlocked = true;
-						l.Score = PlayerPrefs.GetInt(levelName + "S");
+						level.Unlocked = true;
+						level.Score = PlayerPrefs.GetInt(levelName + "S");
 					}
 				}
 			}
@@ -34,16 +34,16 @@ public class Progression : ScriptableObject {
 	/// Only unlocked entries are written; nothing here resets keys for locked ones.
 	/// </summary>
 	public void SaveState() {
-		foreach(Island i in Islands) {
-			if(i.Unlocked) {
-				string setName = "isl" + i.Id;
+		foreach(Island island in Islands) {
+			if(island.Unlocked) {
+				string setName = "isl" + island.Id;
 				PlayerPrefs.SetInt(setName, 1);
 
-				foreach(Level l in i.Levels) {
-					string levelName = string.Format("{0}:{1}", i.Id, l.Index);
-					if(l.Unlocked) {
+				foreach(Level level in island.Levels) {
+					string levelName = string.Format("{0}:{1}", island.Id, level.Index);
+					if(level.Unlocked) {
 						PlayerPrefs.SetInt(levelName, 1);
-						PlayerPrefs.SetInt(levelName + "S", l.Score);
+						PlayerPrefs.SetInt(levelName + "S", level.Score);
 					}
 				}
 			}
@@ -56,9 +56,9 @@ public class Progression : ScriptableObject {
 	public void UpdateTotalStars() {
 		int stars = 0;
 
-		foreach(Island i in Islands) {
-			foreach(Level l in i.Levels) {
-				stars += l.Score;
+		foreach(Island island in Islands) {
+			foreach(Level level in island.Levels) {
+				stars += level.Score;
 			}
 		}
 

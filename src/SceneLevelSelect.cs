@@ -126,7 +126,7 @@ public class SceneLevelSelect : GameScene
 
     public override void Exit(GameScenes nextState)
     {
-        var ch = FindObjectOfType<CharacterAnimation>();
+        var character = FindObjectOfType<CharacterAnimation>();
 
         Action OnVigActivate = delegate
         {
@@ -146,13 +146,13 @@ public class SceneLevelSelect : GameScene
 
         // The scene load waits for the claw animation to end, then for the vignette to cover the
         // screen.
-        ch.Evt_AnimEnded += delegate
+        character.Evt_AnimEnded += delegate
         {
             Vignette.instance.Activate(true, OnVigActivate);
 
         };
 
-        ch.ClawGrab();
+        character.ClawGrab();
     }
 
     private ButtonLevel GetClick()
@@ -170,7 +170,7 @@ public class SceneLevelSelect : GameScene
 
     private void LevelTransition()
     {
-        var pairIndex = GameManager.instance.GetCurrentIslandIndexPair();
+        var islandPair = GameManager.instance.GetCurrentIslandIndexPair();
 
         AnimStackElem firstElem;
         firstElem.AnimType = AnimStackElem.AnimTypes.Normal;
@@ -178,7 +178,7 @@ public class SceneLevelSelect : GameScene
         // Scenario:  
         // Standing on an unlocked and open level, either the starting level or a new one unlocked
         var levelIndex = GameManager.instance.GetCurrentLevel().Index;
-        ButtonLevel gameOpenLevel = ButtonLevel.GetButton(pairIndex.Island.Id, levelIndex);
+        ButtonLevel gameOpenLevel = ButtonLevel.GetButton(islandPair.Island.Id, levelIndex);
         gameOpenLevel.SelectButton();
 
         ButtonLevel btn;
@@ -188,7 +188,7 @@ public class SceneLevelSelect : GameScene
             // Player unlocked the next island, animate this
             GameManager.instance.AnimateNextIsland = false;
             // Assumes an island exists at the next index whenever AnimateNextIsland is set.
-            var nextIslandId = GameManager.instance.GetIslandByIndex(pairIndex.Index + 1).Id;
+            var nextIslandId = GameManager.instance.GetIslandByIndex(islandPair.Index + 1).Id;
 
             btn = ButtonLevel.GetButton(nextIslandId, 1);
 
@@ -196,12 +196,12 @@ public class SceneLevelSelect : GameScene
         else if (GameManager.instance.WonLastLevel)
         {
             // Won last level, just update texts
-            btn = ButtonLevel.GetButton(pairIndex.Island.Id, levelIndex + 1);
+            btn = ButtonLevel.GetButton(islandPair.Island.Id, levelIndex + 1);
         }
         else
         {
             // Did not beat last level, just focus camera on it
-            btn = ButtonLevel.GetButton(pairIndex.Island.Id, levelIndex);
+            btn = ButtonLevel.GetButton(islandPair.Island.Id, levelIndex);
         }
 
         firstElem.Obj = btn.gameObject;
@@ -259,8 +259,7 @@ public class SceneLevelSelect : GameScene
         {
             CanPress = false;
 
-            ButtonLevel btn = ButtonLevel.GetCurrentButton();
-            GameManager.instance.AssignNewButton(btn);
+            GameManager.instance.AssignNewButton(ButtonLevel.GetCurrentButton());
             if (GameManager.instance.GetCurrentLevel().IsTutorial)
             {
                 Exit(GameScenes.Tutorial);

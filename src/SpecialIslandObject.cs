@@ -29,11 +29,10 @@ public class SpecialIslandObject : IslandObject
                 pair.Island.Unlocked = true;
 
                 
-                SceneLevelSelect.AnimStackElem elem;
-                elem = new SceneLevelSelect.AnimStackElem();
+                var elem = new SceneLevelSelect.AnimStackElem();
 
                 elem.AnimType = SceneLevelSelect.AnimStackElem.AnimTypes.Special;
-                elem.Obj = this.StarCounter.gameObject;
+                elem.Obj = StarCounter.gameObject;
 
                 (GameScene.Instance as SceneLevelSelect).AnimStack.Push(elem);
                 

@@ -274,16 +274,14 @@ public class Sweeper
     }
 
     /// <summary>
-    /// Overshoot s of 1.70158 pushes the curve roughly 10 percent past the target before settling.
+    /// An overshoot of 1.70158 pushes the curve roughly 10 percent past the target before settling.
     /// </summary>
-    public static float ease_out_back(float currentTime, float initialValue, float changeInValue, float duration, float s = 1.70158f)
+    public static float ease_out_back(float currentTime, float initialValue, float changeInValue, float duration, float overshoot = 1.70158f)
         {
-        float overshoot = s;
 			    return changeInValue*((currentTime=currentTime/duration-1)*currentTime*((overshoot+1)*currentTime + overshoot) + 1) + initialValue;
         }
-    public static float ease_in_back(float currentTime, float initialValue, float changeInValue, float duration, float s = 1.70158f)
+    public static float ease_in_back(float currentTime, float initialValue, float changeInValue, float duration, float overshoot = 1.70158f)
         {
-			    float overshoot = s;
 			    return changeInValue*(currentTime/=duration)*currentTime*((overshoot+1)*currentTime - overshoot) + initialValue;
         }
 
