@@ -80,10 +80,12 @@ public class GridGenerationTests
 
     // Plays the board as the game does: taps onto neighbours not passed and not Count, Red kills,
     // End wins, special tiles act once when first stepped on and the hero rides the moved tiles.
-    class Walk
+    // Route holds the taps of the walk found, each on the board as it stands then.
+    public class Walk
     {
         readonly int m_W, m_H, m_Moves, m_Route;
         readonly Cell[,] m_Start;
+        public readonly List<int[]> Route = new List<int[]>();
 
         public Walk(Cell[,] grid, int moves)
         {
@@ -139,9 +141,12 @@ public class GridGenerationTests
             for (int d = 0; d < 4 && taps < m_Moves; d++)
             {
                 int nx = x + Dx[d], ny = y + Dy[d];
-                if (nx >= 0 && nx < m_W && ny >= 0 && ny < m_H && !passed.Contains(b[nx, ny]) && b[nx, ny].Type != T.Count &&
-                    Arrive(b, nx, ny, new HashSet<Cell>(passed), taps + 1))
-                    return true;
+                if (nx >= 0 && nx < m_W && ny >= 0 && ny < m_H && !passed.Contains(b[nx, ny]) && b[nx, ny].Type != T.Count)
+                {
+                    Route.Add(new[] { nx, ny });
+                    if (Arrive(b, nx, ny, new HashSet<Cell>(passed), taps + 1)) return true;
+                    Route.RemoveAt(Route.Count - 1);
+                }
             }
             return false;
         }

@@ -30,63 +30,14 @@ public class LevelTests
         s.Execute("wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
-    static bool Free(Cell c) { return c.Type != T.Red && c.Type != T.Count; }
-
     /// <summary>
-    /// The taps that walk the generated board from Start over every route tile to End, playing each
-    /// special's effect on a copy as the game should.
+    /// The taps that walk the generated board from Start over every route tile to End in the
+    /// level's moves, playing each special's effect on a copy as the game should.
     /// </summary>
     static List<int[]> Route(Cell[,] board)
     {
-        var taps = new List<int[]>();
-        int route = board.Cast<Cell>().Count(Free);
-        for (int x = 0; x < board.GetLength(0); x++)
-            for (int y = 0; y < board.GetLength(1); y++)
-                if (board[x, y].Type == T.Start && Taps(board, x, y, new HashSet<Cell> { board[x, y] }, taps, route)) return taps;
-        return null;
-    }
-
-    static bool Taps(Cell[,] b, int x, int y, HashSet<Cell> passed, List<int[]> taps, int route)
-    {
-        for (int d = 0; d < 4; d++)
-        {
-            int nx = x + Dx[d], ny = y + Dy[d];
-            if (nx < 0 || ny < 0 || nx >= b.GetLength(0) || ny >= b.GetLength(1) || passed.Contains(b[nx, ny]) || !Free(b[nx, ny])) continue;
-            taps.Add(new[] { nx, ny });
-            if (Land(b, nx, ny, new HashSet<Cell>(passed) { b[nx, ny] }, taps, route)) return true;
-            taps.RemoveAt(taps.Count - 1);
-        }
-        return false;
-    }
-
-    static bool Land(Cell[,] b, int x, int y, HashSet<Cell> passed, List<int[]> taps, int route)
-    {
-        int w = b.GetLength(0), h = b.GetLength(1), d = (int)b[x, y].Direction;
-        int nx = (x + Dx[d] + w) % w, ny = (y + Dy[d] + h) % h;
-        switch (b[x, y].Type)
-        {
-            case T.End: return passed.Count == route;
-            case T.Throw:
-                int tx = x + 2 * Dx[d], ty = y + 2 * Dy[d];
-                return tx >= 0 && ty >= 0 && tx < w && ty < h && Free(b[tx, ty]) && passed.Add(b[tx, ty]) && Land(b, tx, ty, passed, taps, route);
-            case T.Portal when b[x, y].IsEntry:
-                int ex = (int)b[x, y].Target.x, ey = (int)b[x, y].Target.y;
-                return b[ex, ey].Type == T.Portal && passed.Add(b[ex, ey]) && Land(b, ex, ey, passed, taps, route);
-            case T.MoveLine: case T.MoveBoard: case T.Swap:
-                var n = new Cell[w, h];
-                for (int i = 0; i < w; i++)
-                    for (int j = 0; j < h; j++)
-                    {
-                        if (b[x, y].Type == T.Swap)
-                            n[i, j] = Dx[d] != 0 ? b[i == x ? nx : i == nx ? x : i, j] : b[i, j == y ? ny : j == ny ? y : j];
-                        else if (b[x, y].Type == T.MoveBoard || (Dx[d] != 0 ? j == y : i == x))
-                            n[i, j] = b[(i - Dx[d] + w) % w, (j - Dy[d] + h) % h];
-                        else
-                            n[i, j] = b[i, j];
-                    }
-                return Taps(n, nx, ny, passed, taps, route);
-        }
-        return Taps(b, x, y, passed, taps, route);
+        var walk = new GridGenerationTests.Walk(board, GameManager.instance.GetCurrentLevel().Moves);
+        return walk.Found() ? walk.Route : null;
     }
 
     /// <summary>Walks the route until a hazard is next to the hero, and steps on it.</summary>
